@@ -1,0 +1,13 @@
+using System;
+
+#region Card Clicked
+public sealed class CardEventArgs : EventArgs
+{
+    public int CardIndex = -1;
+
+    public CardEventArgs(int cardIndex)
+    {
+        CardIndex = cardIndex;
+    }
+}
+#endregion

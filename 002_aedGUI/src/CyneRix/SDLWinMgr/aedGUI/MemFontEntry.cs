@@ -1,0 +1,36 @@
+using System;
+using Tao.Sdl;
+
+namespace CyneRix.SDLWinMgr.aedGUI
+{
+    /// <summary>
+    /// Font structure containing pointer to font, font full path, name and point size.
+    /// </summary>
+    public struct aedMemFontEntry 
+    {
+        /// <summary>
+        /// The name to associate with this font object.
+        /// </summary>
+        public String Name;
+
+        /// <summary>
+        /// The data containing the ttf font file.
+        /// </summary>
+        public IntPtr Data;
+
+        /// <summary>
+        /// Data Size in bytes.
+        /// </summary>
+        public int DataSize;
+
+        /// <summary>
+        /// The point size for this object.
+        /// </summary>
+        public Byte PointSize;
+
+        /// <summary>
+        /// Font Pointer object.
+        /// </summary>
+        public aedFont FontPointer;
+    }
+}
