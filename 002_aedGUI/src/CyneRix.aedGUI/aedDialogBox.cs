@@ -10,8 +10,8 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 	public class aedDialogBox : aedWindow {
 
 		private const short buttonWidth = 75;
-		private DialogBoxStyle style = DialogBoxStyle.Ok;
-		private DialogBoxResult result = DialogBoxResult.Undefined;
+		private DialogBoxStyle style = DialogBoxStyle.OkOnly;
+		private DialogBoxResult result = DialogBoxResult.None;
 		private aedButton button1, button2, button3;
 		private aedStaticText messageArea;
 		private aedTextBox txtEntry;
@@ -79,7 +79,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 		/// </summary>
 		/******************************************************************/
 		public void ShowDialog() {
-			int windowFlags = (int)(aedWindowFlags.Titlebar | aedWindowFlags.Modal | aedWindowFlags.NoClose);
+			int windowFlags = (int)aedWindowFlags.Titlebar;
 			short width = Utils.GetShort(style == DialogBoxStyle.YesNoCancel ? 285 : 210);
 			aedRect pos = new aedRect(-2, -2, width, 70);
 
@@ -134,7 +134,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 			short loc1 = 20;
 			short loc2 = Utils.GetShort((width / 2) - (buttonWidth / 2));
 			short loc3 = Utils.GetShort((width - buttonWidth) - loc1);
-			if (style == DialogBoxStyle.Ok) {
+			if (style == DialogBoxStyle.OkOnly) {
 				button1 = makeButton(loc2, DialogBoxStandardCaptions.Ok);
 			} else if (style == DialogBoxStyle.YesNoCancel) {
 				button1 = makeButton(loc1, DialogBoxStandardCaptions.Yes);

@@ -157,7 +157,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 					Sdl.SDL_Rect src = Utils.GetRectFromSurface(textSurface);
 					Sdl.SDL_Rect dest = new Sdl.SDL_Rect(x, y, src.w, src.h);
 					Sdl.SDL_SetAlpha(textSurface, (int)aedSurfaceFlags.AlphaBlending, 255);
-					Sdl.SDL_BlitSurface(textSurface, ref src, surface, ref dest);
+					DrawLibs.BlitRGBA(textSurface, ref src, surface, ref dest);
 					Sdl.SDL_FreeSurface(textSurface);
 				}
 

@@ -165,7 +165,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 				else {
 					Sdl.SDL_Rect cacheRect = Utils.GetRectFromSurface(cachedLabelText);
 					Sdl.SDL_SetAlpha(cachedLabelText, (int)aedSurfaceFlags.AlphaBlending, this.AlphaValue);
-					Sdl.SDL_BlitSurface(cachedLabelText, ref cacheRect, sdlSurface, ref cacheRect);
+					DrawLibs.BlitRGBA(cachedLabelText, ref cacheRect, sdlSurface, ref cacheRect);
 					return;
 				}
 			}
@@ -201,7 +201,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 				} else if (textAlign == aedJustifications.Center) {
 					dest.x += Utils.GetShort((dest.w / 2) - (tw / 2));
 				}
-				Sdl.SDL_BlitSurface(renderedText, ref srcSubRegion, cachedLabelText, ref dest);
+				DrawLibs.BlitRGBA(renderedText, ref srcSubRegion, cachedLabelText, ref dest);
 			} else {
 				int index = 0, spacepos = 0, curline = 1;
 				while (spacepos < Caption.Length) {
@@ -247,7 +247,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 					} else if (textAlign == aedJustifications.Center) {
 						dest.x = Utils.GetShort(renderArea.X + ((renderArea.Width - dest.w) / 2));
 					}
-					Sdl.SDL_BlitSurface(renderedText, ref srcSubRegion, cachedLabelText, ref dest);
+					DrawLibs.BlitRGBA(renderedText, ref srcSubRegion, cachedLabelText, ref dest);
 
 					// setup next srcSubRegion and dest
 					srcSubRegion.x = Utils.GetShort(srcSubRegion.x + srcSubRegion.w);
@@ -261,7 +261,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 			}
 
 			Sdl.SDL_FreeSurface(renderedText);
-			Sdl.SDL_BlitSurface(cachedLabelText, ref dest, sdlSurface, ref dest);
+			DrawLibs.BlitRGBA(cachedLabelText, ref dest, sdlSurface, ref dest);
 		}
 
 		protected override void Dispose(bool isDisposing) {

@@ -71,7 +71,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 				                 20,
 				                 Utils.GetShort((Position.Height-Font.Height) / 2),
 				                 Caption,
-				                 theme.DefaultTextColor);
+				                 theme.DefaultTextColor, null);
 			}
 			
 			// draw the circle

@@ -1277,6 +1277,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			aedApplication.ToolTipWindow.BGColor = aedColor.Yellow;
 			aedApplication.ToolTipWindow.AlphaValue = 180;
 			aedApplication.ToolTipWindow.ID = "TOOLTIP";
+			aedApplication.ToolTipWindow.IsStatic = true;
 
 			aedApplication.ToolTipWindow.Hide();
 		}

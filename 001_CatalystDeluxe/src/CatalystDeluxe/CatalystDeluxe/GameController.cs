@@ -768,7 +768,7 @@ public sealed partial class GameController : IDisposable
             aedDialogBox dialog = new aedDialogBox();
             dialog.Caption = Rules.GetText(won ? TextKey.WonCaption : TextKey.LostCaption);
             dialog.Message = Rules.GetText(TextKey.EnterName);
-            dialog.DialogStyle = DialogBoxStyle.Ok;
+            dialog.DialogStyle = DialogBoxStyle.OkOnly;
             dialog.TextPrompt = true;
             dialog.TextValue = Rules.PlayerName;
             dialog.UserData = restart;

@@ -21,7 +21,7 @@ namespace CyneRix.SDLWinMgr
         /// <returns>(SDL_Rect structure)</returns>
         public static Tao.Sdl.Sdl.SDL_Rect GetRectFromSurface(IntPtr surface) {
             // This method returns a rect that corresponds to the size of the surface passed in.
-            return Utils.GetRectFromSurface((Tao.Sdl.Sdl.SDL_Surface)Marshal.PtrToStructure(surface, typeof(Tao.Sdl.Sdl.SDL_Surface)));
+            return Utils.GetRectFromSurface(GetSurfaceObjectFromPointer(surface));
         }
 
         /// <summary>
@@ -47,7 +47,19 @@ namespace CyneRix.SDLWinMgr
         /// <param name="surface">(IntPtr to SDL_Surface Structure)</param>
         /// <returns>(SDL_Surface Structure)</returns>
         public static Tao.Sdl.Sdl.SDL_Surface GetSurfaceObjectFromPointer(IntPtr surface) {
-            return (Tao.Sdl.Sdl.SDL_Surface)Marshal.PtrToStructure(surface, typeof(Tao.Sdl.Sdl.SDL_Surface));
+            if (IntPtr.Size == 4)
+                return (Tao.Sdl.Sdl.SDL_Surface)Marshal.PtrToStructure(surface, typeof(Tao.Sdl.Sdl.SDL_Surface));
+
+            // Tao.Sdl packs SDL_Surface as on 32-bit platforms; read the fields at their 64-bit offsets.
+            Tao.Sdl.Sdl.SDL_Surface s = new Tao.Sdl.Sdl.SDL_Surface();
+            s.flags = Marshal.ReadInt32(surface, 0);
+            s.format = Marshal.ReadIntPtr(surface, 8);
+            s.w = Marshal.ReadInt32(surface, 16);
+            s.h = Marshal.ReadInt32(surface, 20);
+            s.pitch = Marshal.ReadInt16(surface, 24);
+            s.pixels = Marshal.ReadIntPtr(surface, 32);
+            s.offset = Marshal.ReadInt32(surface, 40);
+            return s;
         }
 
         /// <summary>

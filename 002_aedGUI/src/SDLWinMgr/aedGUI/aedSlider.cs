@@ -162,7 +162,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 					value = (float)val / (float) slideOn.Width;
 				}
 
-				aedApplication.Log.LogMessage(aedLogMessageType.Status, "Slider dragged to " + value + "% , new value is " + (uint)(min + value * (max - min)));
+				aedApplication.Log.LogMessage(aedLogMessageType.Debug, "Slider dragged to " + value + "% , new value is " + (uint)(min + value * (max - min)));
 				Value = (uint)(min + (value * (max - min)));
 				RenderState = true;
 			}

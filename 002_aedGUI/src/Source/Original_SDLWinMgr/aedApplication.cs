@@ -17,7 +17,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 		/// </summary>
 		public static void Initialize()
 		{
-			Sdl.SDL_Surface videoSurface = (Sdl.SDL_Surface)Marshal.PtrToStructure(Sdl.SDL_GetVideoSurface(), typeof(Sdl.SDL_Surface));
+			Sdl.SDL_Surface videoSurface = Utils.GetSurfaceObjectFromPointer(Sdl.SDL_GetVideoSurface());
 			pixelFormat = (Sdl.SDL_PixelFormat)Marshal.PtrToStructure(videoSurface.format, typeof(Sdl.SDL_PixelFormat));
 
 			fonts = new List<aedFontEntry>();

@@ -152,6 +152,14 @@ namespace CyneRix.SDLWinMgr.aedGUI
     }
 
     /// <summary>
+    /// Surface flags for SDL_SetAlpha and DrawLibs.CreateSurface.
+    /// </summary>
+    public enum aedSurfaceFlags : int
+    {
+        AlphaBlending = Tao.Sdl.Sdl.SDL_SRCALPHA
+    }
+
+    /// <summary>
     /// aedWindowFlags
     /// </summary>
     [Flags]

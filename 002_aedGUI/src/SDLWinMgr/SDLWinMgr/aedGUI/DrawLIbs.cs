@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using Tao.Sdl;
 
 namespace CyneRix.SDLWinMgr.aedGUI
@@ -8,6 +9,13 @@ namespace CyneRix.SDLWinMgr.aedGUI
 	/// </summary>
 	public class DrawLibs
 	{
+		/// <summary>
+		/// Blits an RGBA surface onto another, blending both the colors and the alpha channel, so that
+		/// text shows on transparent widgets (Tao.Sdl's binding passes dstrect by value; SDL_gfx takes a pointer).
+		/// </summary>
+		[DllImport ("SDL_gfx.dll", EntryPoint = "SDL_gfxBlitRGBA", CallingConvention = CallingConvention.Cdecl)]
+		public static extern int BlitRGBA (IntPtr src, ref Sdl.SDL_Rect srcrect, IntPtr dst, ref Sdl.SDL_Rect dstrect);
+
 		public static void SurfaceLock (IntPtr surface)
 		{
 			if (surface == IntPtr.Zero)

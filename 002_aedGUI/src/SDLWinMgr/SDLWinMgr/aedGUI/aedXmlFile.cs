@@ -184,7 +184,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 					break;
 				case "window":
 					aedWindow win = new aedWindow ();
-					int wflags = (int)aedWindowFlags.None;
+					int wflags = (int)aedWindowFlags.Plain;
 					bool hClose = true, hTitle = true, hMove = true, hVis = true;
 					if (!Utils.StringIsNullOrEmpty (el.GetAttribute ("closeable")) && !Utils.GetBool (el.GetAttribute ("closeable")))
 						hClose = false;
@@ -195,7 +195,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 					if (!Utils.StringIsNullOrEmpty (el.GetAttribute ("visible")) && !Utils.GetBool (el.GetAttribute ("visible")))
 						hVis = false;
 					if (hClose)
-						wflags |= (int)aedWindowFlags.Closeable;
+						wflags |= (int)aedWindowFlags.CloseButton;
 					if (hTitle)
 						wflags |= (int)aedWindowFlags.Titlebar;
 					if (hMove)
