@@ -35,8 +35,12 @@ namespace CyneRix.SDLWinMgr.aedGUI {
             }
         }
 
+        // The alarm comes on a thread-pool thread: it holds the lock that the program's loop holds while it
+        // handles events and renders, so that handlers may change widgets; none comes after Stop().
         private void raiseTickEvent(object sender, System.Timers.ElapsedEventArgs args) {
-            RaiseEvent(aedEvents.TimerAlarm, this, null);
+            lock (typeof(aedApplication)) {
+                if (isEnabled) RaiseEvent(aedEvents.TimerAlarm, this, null);
+            }
         }
 
         /// <summary>

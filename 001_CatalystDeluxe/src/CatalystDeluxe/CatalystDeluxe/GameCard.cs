@@ -40,6 +40,26 @@ public sealed class Card : aedStaticImage
     #endregion
 
     #region Methods
+    // a selected card is drawn with a dark overlay
+    public void SetSelected(bool selected)
+    {
+        disabled = selected;
+        RenderState = true;
+    }
+
+    public bool IsSelected()
+    {
+        return disabled;
+    }
+
+    // places the card and shows it above the cards moved before it
+    public void MoveTo(short x, short y)
+    {
+        SetPos(x, y);
+        Show();
+        BringToTop();
+    }
+
     public override void Render()
     {
         base.Render();

@@ -909,7 +909,8 @@ public sealed partial class GameController : IDisposable
         StreamWriter writer = File.CreateText(lastGameName);
 
         writer.WriteLine(string.Format(StringResourceLoader.LoadString(1966441658), roundScore, exchanges, totalScore, stacks.Length, currentStack, hasExchanged));
-        writer.WriteLine(JoinIndices(drawPile.ToArray()));
+        // bottom card first, as RestoreGame pushes them back
+        writer.WriteLine(JoinIndices(new Stack<int>(drawPile).ToArray()));
         writer.WriteLine(JoinIndices(discard.ToArray()));
 
         for (int i = 0; i < stacks.Length; i++)
@@ -992,6 +993,8 @@ public sealed partial class GameController : IDisposable
             stacks = new List<int>[Utils.GetInt(parts[3])];
             currentStack = Utils.GetInt(parts[4]);
             hasExchanged = Utils.GetBool(parts[5]);
+            drawPile.Clear();
+            discard.Clear();
 
             line = reader.ReadLine();
             if (!Utils.StringIsNullOrEmpty(line))
@@ -1090,6 +1093,11 @@ public sealed partial class GameController : IDisposable
     #region Cleanup
     public void Dispose()
     {
+        if (autoDealTimer != null)
+        {
+            autoDealTimer.Dispose();
+        }
+
         if (cardStack != null)
         {
             cardStack.RemoveCardClickHandler(new ActionCallback(OnCardClicked));

@@ -11,3 +11,7 @@ public sealed class CardEventArgs : EventArgs
     }
 }
 #endregion
+
+#region Card Click Callback
+public delegate void ActionCallback(object sender, CardEventArgs e);
+#endregion

@@ -354,7 +354,8 @@ namespace CyneRix.SDLWinMgr.aedGUI
 				// Apply any transparency:
 				applyColorKeyTransparency (el, optimizedSf);
 
-				// Get frames from tile sheet:
+				// Get frames from tile sheet (copied with their alpha, not blended onto the empty frames):
+				Sdl.SDL_SetAlpha (optimizedSf, 0, 255);
 				aedImageBank bank = new aedImageBank ();
 				int offsetYStart = Utils.GetInt (el.GetAttribute ("topoffset"));
 				int frames = Utils.GetInt (el.GetAttribute ("frames"));
