@@ -95,8 +95,12 @@ public abstract class Gui : IDisposable
 	/// <summary>The color of a pixel on the screen as drawn by the last RenderAll.</summary>
 	protected static aedColor Pixel(int x, int y)
 	{
-		IntPtr video = Sdl.SDL_GetVideoSurface();
-		Sdl.SDL_Surface s = Utils.GetSurfaceObjectFromPointer(video);
+		return Pixel(Sdl.SDL_GetVideoSurface(), x, y);
+	}
+
+	protected static aedColor Pixel(IntPtr surface, int x, int y)
+	{
+		Sdl.SDL_Surface s = Utils.GetSurfaceObjectFromPointer(surface);
 		int value = System.Runtime.InteropServices.Marshal.ReadInt32(s.pixels, y * s.pitch + x * 4);
 		byte r, g, b;
 		Sdl.SDL_GetRGB(value, s.format, out r, out g, out b);

@@ -137,7 +137,8 @@ namespace CyneRix.SDLWinMgr.aedGUI
 		/// <returns>The current frame.</returns>
 		public short NextFrame()
 		{
-			return CurrentFrame = (short) ( CurrentFrame + 1 );
+			CurrentFrame = (short) ( CurrentFrame + 1 );
+			return CurrentFrame;
 		}
 
 		/// <summary>
@@ -146,7 +147,8 @@ namespace CyneRix.SDLWinMgr.aedGUI
 		/// <returns>The current frame.</returns>
 		public short PreviousFrame()
 		{
-			return CurrentFrame = (short) ( CurrentFrame - 1 );
+			CurrentFrame = (short) ( CurrentFrame - 1 );
+			return CurrentFrame;
 		}
 
 		/// <summary>
