@@ -14,18 +14,11 @@ using CyneRix.SDLWinMgr.aedGUI;
 /// </summary>
 public abstract class GameSession : IDisposable
 {
-    private static string settings;
-
     protected GameSession()
     {
         Environment.SetEnvironmentVariable("SDL_VIDEODRIVER", "dummy");
         Environment.SetEnvironmentVariable("SDL_AUDIODRIVER", "dummy");
-        Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
-
-        settings = settings ?? File.ReadAllText(SettingsFile);
-        File.WriteAllText(SettingsFile, settings);
-        File.Delete(LastGameFile);
-        File.Delete(Rules.ScoreFile);
+        ResetData();
 
         Session.Start();
         WaitForDeal();
@@ -34,6 +27,16 @@ public abstract class GameSession : IDisposable
     public void Dispose()
     {
         Session.Stop();
+    }
+
+    /// <summary>The shipped settings, no saved game and no score file.</summary>
+    public static void ResetData()
+    {
+        Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+        File.Copy("settings.original.txt", SettingsFile, true);
+        File.Delete(LastGameFile);
+        Rules.Load();
+        File.Delete(Rules.ScoreFile);
     }
 
     protected static string SettingsFile { get { return Utils.GetAbsoluteFilePath("data|settings.txt"); } }
@@ -47,7 +50,7 @@ public abstract class GameSession : IDisposable
     /// <summary>Runs the loop until the deal timer has dealt 2 cards a stack and one more.</summary>
     protected static void WaitForDeal()
     {
-        string dealt = (52 - Rules.StackCount() * 2 - 1).ToString();
+        string dealt = ((Rules.UseJokers() ? 54 : 52) - Rules.StackCount() * 2 - 1).ToString();
         for (int i = 0; i < 1000 && !(Text("drawPileCount") == dealt && Marker().IsVisible); i++) { Frames(1); }
         Frames(40);
         Assert.Equal(dealt, Text("drawPileCount"));

@@ -494,13 +494,13 @@ public sealed partial class GameController : IDisposable
         // the deck is only shown while cards are left to draw
         bool deckVisible = aedApplication.RootWidget.FindWidget(StringResourceLoader.LoadString(1966444020)).IsVisible;
 
-        if (drawPile.Count > 0 && !deckVisible)
+        if (drawPile.Count + discard.Count > 0 && !deckVisible)
         {
             aedApplication.RootWidget.FindWidget(StringResourceLoader.LoadString(1966444020)).Show();
             return;
         }
 
-        if (drawPile.Count == 0)
+        if (drawPile.Count + discard.Count == 0)
         {
             if (deckVisible)
             {
@@ -979,6 +979,7 @@ public sealed partial class GameController : IDisposable
     private void RestoreGame()
     {
         PrepareRound();
+        cardStack.ResetCards();
 
         StreamReader reader = File.OpenText(lastGameName);
 
