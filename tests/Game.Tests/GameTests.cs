@@ -161,8 +161,8 @@ public class GameTests : GameSession
 
         Menu(Statistics);
 
-        Assert.Contains("Catalyst, jokers False: 1 played, 0 won", DialogMessage());
-        Assert.Contains("Classic, jokers False: 0 played, 0 won", DialogMessage());
+        Assert.Contains("Catalyst, jokers False:\n  1 played, 0 won", DialogMessage());
+        Assert.Contains("Classic, jokers False:\n  0 played, 0 won", DialogMessage());
     }
 
     [Fact]

@@ -211,6 +211,7 @@ public class WidgetTests : Gui
 
 		Assert.False(Widget<aedTab>("one").IsVisible);
 		Assert.True(Widget<aedTab>("two").IsVisible);
+		Assert.Equal(10 + 18, Widget<aedTab>("two").GetScreenPosition().Y);
 	}
 
 	[Fact]

@@ -426,12 +426,6 @@ namespace CyneRix.SDLWinMgr.aedGUI
 		{
 			Caption = caption;
 
-			// take care of the widget stuff...
-			if ( thisParent != null )
-			{
-				thisParent.AddWidget( this );
-			}
-
 			// Now deal with the SDL stuff...
 
 			// first, set the boundaries...
@@ -444,6 +438,12 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			{
 				this.SetPos( pos.X, pos.Y );
 				this.SetSize( pos.Width, pos.Height );
+			}
+
+			// take care of the widget stuff (after the boundaries, which a parent such as a tab container may set)...
+			if ( thisParent != null )
+			{
+				thisParent.AddWidget( this );
 			}
 		}
 

@@ -68,7 +68,7 @@ public sealed class StringResourceLoader
         { 1966445403, "  <" },
         { 1966445404, "stat|{0}|{1}|{2}|{3}" },
         { 1966445405, "score|{0}|{1}|{2}|{3}" },
-        { 1966445406, "{0}, jokers {1}: {2} played, {3} won" },
+        { 1966445406, "{0}, jokers {1}:\n  {2} played, {3} won" },
         #endregion
 
         #region - texts -
