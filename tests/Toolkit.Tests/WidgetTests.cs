@@ -153,7 +153,6 @@ public class WidgetTests : Gui
 
 		Assert.Equal("Green", combo.Caption);
 		Assert.Equal("2", picked);
-		Assert.Equal(1, combo.SelectedIndex);
 		Assert.Empty(combo.Children);
 	}
 

@@ -29,11 +29,6 @@ namespace CyneRix.SDLWinMgr.aedGUI
 		public aedButtonTypes ButtonType
 		{
 			get { return buttonType; }
-			set
-			{
-				buttonType = value;
-				RenderState = true;
-			}
 		}
 
 		/// <summary>

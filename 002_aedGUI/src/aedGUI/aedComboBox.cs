@@ -11,7 +11,6 @@ namespace CyneRix.SDLWinMgr.aedGUI
 	{
 		private List<aedComboBoxItem> items = new List<aedComboBoxItem>();
 		private aedMenu dropMenu;
-		private int selectedIndex = -1;
 
 		public aedComboBox()
 		{
@@ -20,14 +19,6 @@ namespace CyneRix.SDLWinMgr.aedGUI
 
 			dropMenu = new aedMenu();
 			dropMenu.FixedWidth = true;
-		}
-
-		/// <summary>
-		/// The index of the item picked last, or -1.
-		/// </summary>
-		public int SelectedIndex
-		{
-			get { return selectedIndex; }
 		}
 
 		/// <summary>
@@ -72,7 +63,6 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			{
 				if ( items[i].Description == mi.Caption )
 				{
-					selectedIndex = i;
 					Caption = mi.Caption;
 					closeMenu();
 					RaiseEvent( aedEvents.ValueChanged, this, new aedEventArgs( items[i].Data ) );
