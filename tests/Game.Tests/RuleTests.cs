@@ -140,6 +140,15 @@ public class RuleTests : GameSession
         Answer(65002);
         Assert.False(File.Exists(LastGameFile));
         Assert.Equal("There is no saved game to resume.", DialogMessage());
+        Answer(65000);
+
+        // a game resumed while the deal runs is not dealt into
+        Menu(NewGame);
+        Answer(65000);
+        Resume("0|0|0|4|0|True 20,21  0 1 2 3");
+        Frames(300);
+        Assert.Equal("2", Text("drawPileCount"));
+        Assert.Equal(4, Cards().Count(c => c.IsVisible));
     }
 
     [Fact]

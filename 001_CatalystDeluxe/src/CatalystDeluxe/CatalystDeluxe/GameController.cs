@@ -980,6 +980,7 @@ public sealed partial class GameController : IDisposable
     {
         PrepareRound();
         cardStack.ResetCards();
+        autoDealTimerLoops = 0;
 
         StreamReader reader = File.OpenText(lastGameName);
 
