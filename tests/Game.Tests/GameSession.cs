@@ -86,15 +86,8 @@ public abstract class GameSession : IDisposable
     protected static void Click(int x, int y)
     {
         MoveTo(x, y);
-        foreach (int type in new int[] { Sdl.SDL_MOUSEBUTTONDOWN, Sdl.SDL_MOUSEBUTTONUP })
-        {
-            Sdl.SDL_Event evt = new Sdl.SDL_Event();
-            evt.button.type = (byte)type;
-            evt.button.button = 1;
-            evt.button.x = (short)x;
-            evt.button.y = (short)y;
-            Sdl.SDL_PushEvent(out evt);
-        }
+        SdlInput.PushButton(Sdl.SDL_MOUSEBUTTONDOWN, x, y);
+        SdlInput.PushButton(Sdl.SDL_MOUSEBUTTONUP, x, y);
         Frames(2);
     }
 
@@ -132,11 +125,7 @@ public abstract class GameSession : IDisposable
     {
         foreach (char c in text)
         {
-            Sdl.SDL_Event evt = new Sdl.SDL_Event();
-            evt.key.type = (byte)Sdl.SDL_KEYDOWN;
-            evt.key.keysym.sym = c;
-            evt.key.keysym.unicode = (short)c;
-            Sdl.SDL_PushEvent(out evt);
+            SdlInput.PushKey(c, c);
             Frames(1);
         }
     }
@@ -158,9 +147,8 @@ public abstract class GameSession : IDisposable
     /// <summary>The color of a screen pixel as the last frame drew it, as "r,g,b".</summary>
     protected static string Pixel(int x, int y)
     {
-        Sdl.SDL_Surface s = Utils.GetSurfaceObjectFromPointer(Sdl.SDL_GetVideoSurface());
         byte r, g, b;
-        Sdl.SDL_GetRGB(System.Runtime.InteropServices.Marshal.ReadInt32(s.pixels, y * s.pitch + x * 4), s.format, out r, out g, out b);
+        SdlInput.ReadPixel(Sdl.SDL_GetVideoSurface(), x, y, out r, out g, out b);
         return r + "," + g + "," + b;
     }
 

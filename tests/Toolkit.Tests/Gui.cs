@@ -69,21 +69,12 @@ public abstract class Gui : IDisposable
 
 	protected static void Button(int type, int x, int y)
 	{
-		Sdl.SDL_Event evt = new Sdl.SDL_Event();
-		evt.button.type = (byte)type;
-		evt.button.button = 1;
-		evt.button.x = (short)x;
-		evt.button.y = (short)y;
-		Sdl.SDL_PushEvent(out evt);
+		SdlInput.PushButton(type, x, y);
 	}
 
 	protected static void Key(int sym, char unicode)
 	{
-		Sdl.SDL_Event evt = new Sdl.SDL_Event();
-		evt.key.type = (byte)Sdl.SDL_KEYDOWN;
-		evt.key.keysym.sym = sym;
-		evt.key.keysym.unicode = (short)unicode;
-		Sdl.SDL_PushEvent(out evt);
+		SdlInput.PushKey(sym, unicode);
 		Pump();
 	}
 
@@ -100,10 +91,8 @@ public abstract class Gui : IDisposable
 
 	protected static aedColor Pixel(IntPtr surface, int x, int y)
 	{
-		Sdl.SDL_Surface s = Utils.GetSurfaceObjectFromPointer(surface);
-		int value = System.Runtime.InteropServices.Marshal.ReadInt32(s.pixels, y * s.pitch + x * 4);
 		byte r, g, b;
-		Sdl.SDL_GetRGB(value, s.format, out r, out g, out b);
+		SdlInput.ReadPixel(surface, x, y, out r, out g, out b);
 		return new aedColor(r, g, b, 255);
 	}
 
