@@ -124,7 +124,7 @@ public class RuleTests : GameSession
     }
 
     [Fact]
-    public void LoadGameWithoutASavedGameSaysWhyAndNoDiscardsTheSavedGame()
+    public void LoadGameWithoutASavedGameSaysWhy()
     {
         Menu(LoadGame);
         Assert.Equal("No game has been played yet.", DialogMessage());
@@ -135,13 +135,6 @@ public class RuleTests : GameSession
         Assert.Equal("There is no saved game to resume.", DialogMessage());
         Answer(65000);
 
-        File.WriteAllText(LastGameFile, "0|0|0|4|0|True\n20\n\n0\n1\n2\n3");
-        Menu(LoadGame);
-        Answer(65002);
-        Assert.False(File.Exists(LastGameFile));
-        Assert.Equal("There is no saved game to resume.", DialogMessage());
-        Answer(65000);
-
         // a game resumed while the deal runs is not dealt into
         Menu(NewGame);
         Answer(65000);
@@ -149,6 +142,24 @@ public class RuleTests : GameSession
         Frames(300);
         Assert.Equal("2", Text("drawPileCount"));
         Assert.Equal(4, Cards().Count(c => c.IsVisible));
+    }
+
+    [Fact]
+    public void LoadGameNoDiscardsTheSavedGameWithAModalMessage()
+    {
+        File.WriteAllText(LastGameFile, "0|0|0|4|0|True\n20\n\n0\n1\n2\n3");
+        Menu(LoadGame);
+        Answer(65002);
+        Assert.False(File.Exists(LastGameFile));
+
+        // the message opened from the answer keeps the menu shut
+        MoveTo(575, 10);
+        Assert.Empty(aedApplication.RootWidget.FindWidget("menuBar").Children.OfType<aedMenu>().Where(m => m.IsVisible));
+        Assert.Single(aedApplication.RootWidget.Children.OfType<aedDialogBox>());
+        Assert.Equal("There is no saved game to resume.", DialogMessage());
+        Answer(65000);
+        Menu(Statistics);
+        Assert.Contains("played", DialogMessage());
     }
 
     [Fact]

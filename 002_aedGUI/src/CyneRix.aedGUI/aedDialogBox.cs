@@ -200,9 +200,9 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 		/// </summary>
 		/******************************************************************/
 		private void closeDialog() {
-			RaiseEvent(aedEvents.StateChanged, this, new aedEventArgs(result));
 			this.Hide();
 			aedApplication.FocusWidget = null;
+			RaiseEvent(aedEvents.StateChanged, this, new aedEventArgs(result));
 		}
 
 		protected override void Dispose(bool isDisposing) {
