@@ -84,10 +84,20 @@ public class WidgetTests : Gui
 		text.Caption = string.Empty;
 		Type("4a2");
 		Assert.Equal("42", text.Caption);
+		Type("-");
+		Key(Sdl.SDLK_END, '\0');
+		Type("-");
+		Key(Sdl.SDLK_BACKSPACE, '\b');
+		Assert.Equal("4", text.Caption);
 
 		aedTextBox password = Widget<aedTextBox>("p");
 		password.Caption = "secret";
-		Pump();
+		Click(20, 60);
+		password.SelectAllText();
+		Sdl.SDL_SetModState(Sdl.KMOD_LCTRL);
+		Key(Sdl.SDLK_c, 'c');
+		Sdl.SDL_SetModState(0);
+		Assert.NotEqual("secret", aedApplication.ClipBoardText);
 		List<bool> hidden = DarkPixels(14, 53, 60, 18);
 		password.PasswordMode = false;
 		Pump();

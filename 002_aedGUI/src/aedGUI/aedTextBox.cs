@@ -242,7 +242,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 
                     // Handle cut and copy
                     if (evt.KeyCode == (int)Sdl.SDLK_c && (Sdl.SDL_GetModState() & Sdl.KMOD_CTRL) > 0) {
-                        if (selStart != selEnd) {
+                        if (selStart != selEnd && !passwordMode) {
                             aedApplication.ClipBoardText = Caption.Substring((int)selStart, (int)(
                                     selEnd - selStart));
                         }
@@ -264,6 +264,8 @@ namespace CyneRix.SDLWinMgr.aedGUI {
                             }
                             if (Caption.StartsWith("-")) {
                                 Caption = Caption.Substring(1);
+                                caretPosition = Utils.GetShort(Math.Min(caretPosition, Caption.Length));
+                                setSelection(selectionStart, selectionEnd);
                             } else {
                                 Caption = "-" + Caption;
                             }
