@@ -49,9 +49,18 @@ public class WidgetTests : Gui
 
 		Click(20, Widget<aedRadioButton>("b").GetScreenPosition().Y + 9);
 
-		Assert.Equal(1, Widget<aedRadioButtonGroup>("g").SelectedButton);
+		aedRadioButtonGroup group = Widget<aedRadioButtonGroup>("g");
+		Assert.Equal(1, group.SelectedButton);
 		Assert.False(Widget<aedRadioButton>("a").Checked);
 		Assert.True(Widget<aedRadioButton>("b").Checked);
+
+		group.RemoveButton(0);
+		Assert.Equal(0, group.SelectedButton);
+		group.RemoveButton(0);
+		Assert.Equal(-1, group.SelectedButton);
+		group.AddButton("C", "c");
+		Assert.Equal(0, group.SelectedButton);
+		Assert.True(Widget<aedRadioButton>("c").Checked);
 	}
 
 	[Fact]

@@ -59,7 +59,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			
 			if (selected == -1)
 			{
-				selected = 0;
+				selected = buttons.Count - 1;
 				btn.Checked = true;
 			}
 			
@@ -89,6 +89,10 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			SetSize(getMyPosition().Width, nextY);
 			RemoveWidget(btn);
 			buttons.RemoveAt(index);
+			if (index < selected)
+			{ selected--; }
+			else if (index == selected)
+			{ selected = -1; }
 			
 			// delete it
 			btn.Dispose();
