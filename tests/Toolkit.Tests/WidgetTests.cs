@@ -236,8 +236,8 @@ public class WidgetTests : Gui
 	public void StaticTextAlignsAndWrapsItsCaption()
 	{
 		Load("<statictext id='r' caption='Right' x='10' y='10' w='200' h='20' align='right' /><statictext id='w' caption='one two three four five six seven' x='10' y='40' w='80' h='100' wordwrap='true' />");
-		Pump();
 
+		Assert.Contains(DarkPixels(10, 40, 80, 16), p => p);
 		Assert.Contains(DarkPixels(170, 10, 40, 20), p => p);
 		Assert.DoesNotContain(DarkPixels(10, 10, 100, 20), p => p);
 		Assert.True(Widget<aedStaticText>("w").GetRenderedHeight() > 2 * aedApplication.RootWidget.Font.Height);

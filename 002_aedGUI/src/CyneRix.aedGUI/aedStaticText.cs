@@ -261,11 +261,16 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 			}
 
 			Sdl.SDL_FreeSurface(renderedText);
+			dest = Utils.GetRectFromSurface(cachedLabelText);
 			DrawLibs.BlitRGBA(cachedLabelText, ref dest, sdlSurface, ref dest);
 		}
 
 		protected override void Dispose(bool isDisposing) {
 			this.ResetCachedCaption();
+			if (cachedLabelText != IntPtr.Zero) {
+				Sdl.SDL_FreeSurface(cachedLabelText);
+				cachedLabelText = IntPtr.Zero;
+			}
 			base.Dispose(isDisposing);
 		}
 	}
