@@ -262,6 +262,9 @@ public class WidgetTests : Gui
 
 		AssertColor(aedColor.White, Pixel(40, 40));
 		AssertColor(aedColor.Black, Pixel(80, 40));
+		Widget<aedStaticImage>("i").Image = null;
+		Pump();
+		AssertColor(aedColor.Black, Pixel(40, 40));
 	}
 
 	[Fact]

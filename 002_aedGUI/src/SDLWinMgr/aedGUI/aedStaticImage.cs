@@ -19,6 +19,8 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			set
 			{
 				image = value;
+				if (image == null)
+				{ return; }
 				
 				// Whenever you set an image, you also set its containing widget's size
 				Sdl.SDL_Rect rect = Utils.GetRectFromSurface(image.SurfaceObject);
