@@ -33,6 +33,9 @@ public class ResourceTests : Gui
 		Assert.NotSame(theme, aedApplication.LoadTheme(file));
 		Assert.Equal("default", aedApplication.GetDefaultTheme().ThemeInfo.Name);
 		Assert.Throws<FileLoadException>(() => aedApplication.LoadTheme("missing"));
+		Directory.CreateDirectory(Utils.GetAbsoluteFilePath("themes"));
+		File.Copy(file, Utils.GetAbsoluteFilePath("themes|green.thm"), true);
+		Assert.Equal("green.thm", aedApplication.LoadTheme("green").ThemeInfo.FileName);
 	}
 
 	[Fact]

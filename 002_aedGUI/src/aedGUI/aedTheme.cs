@@ -177,7 +177,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
                 fileName += ".thm";
             }
             if (!File.Exists(fileName)) {
-                fileName = Utils.GetAbsoluteFilePath(@"themes|" + file);
+                fileName = Utils.GetAbsoluteFilePath(@"themes|" + fileName);
             }
             if (!File.Exists(fileName)) {
                 aedApplication.Log.LogMessage(aedLogMessageType.Error, "Couldn't load theme " + fileName + ". File not found.");
