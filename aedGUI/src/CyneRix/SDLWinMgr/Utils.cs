@@ -360,7 +360,7 @@ namespace CyneRix.SDLWinMgr
             if (dTime == DateTime.MinValue)
                 return String.Empty;
 
-            return dTime.ToString("yyyy-MM-dd HH:mm:ss tt");
+            return dTime.ToString(Constants.DateTimeFormat);
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 					this.timer = new aedTimer();
 
 					// set to 4 fps
-					timer.AlarmTime = (uint)( 1000 / 4 );
+					timer.AlarmTime = 1000 / 4;
 					timer.TimerAlarm += new aedEventHandler(timerTick);
 					timer.Start();
 				}

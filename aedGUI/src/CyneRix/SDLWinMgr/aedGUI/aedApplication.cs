@@ -870,7 +870,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 
 			freeBackground();
 			backgroundImage = DrawLibs.CreateSurface(Sdl.SDL_HWSURFACE | Sdl.SDL_RLEACCEL,
-				(int)RootWidget.Position.Width, (int)RootWidget.Position.Height);
+				RootWidget.Position.Width, RootWidget.Position.Height);
 
 			int fillColor = newColor.GetSDLInt(backgroundImage);
 
@@ -915,7 +915,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			Sdl.SDL_Rect res = Utils.GetRectFromSurface(loaded);
 
 			backgroundImage = DrawLibs.CreateSurface(Sdl.SDL_HWSURFACE | Sdl.SDL_RLEACCEL,
-				(int)RootWidget.Position.Width, (int)RootWidget.Position.Height);
+				RootWidget.Position.Width, RootWidget.Position.Height);
 
 			if (stretched)
 			{

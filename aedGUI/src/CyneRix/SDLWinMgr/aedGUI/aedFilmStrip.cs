@@ -82,7 +82,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 			Border = aedBorderTypes.Squared;
 
 			scrollBar = new aedScrollBar(aedOrientation.Horizontal);
-			scrollBar.Create(this, new aedRect(0, -3, -1, 18), String.Empty);
+			scrollBar.Create(this, new aedRect(0, Constants.WidgetAnchorParentOtherEdge, Constants.WidgetTakeOverParentSize, 18), String.Empty);
 			scrollBar.ValueChanged += new aedEventHandler(handleScrolling);
 
 			images = new aedImageBank();
@@ -100,7 +100,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 				scrollBar.Hide();
 				return;
 			}
-			int sbMax = Utils.GetInt(images.Size - (int)(Position.Width / (thumbWidth + 3)));
+			int sbMax = Utils.GetInt(images.Size - Position.Width / (thumbWidth + 3));
 			if (sbMax < 0)
 				sbMax = 0;
 			scrollBar.SetRange(0, (uint)sbMax);

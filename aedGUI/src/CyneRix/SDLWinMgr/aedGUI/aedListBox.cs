@@ -114,9 +114,9 @@ namespace CyneRix.SDLWinMgr.aedGUI
 		public override void Render ()
 		{
 			Sdl.SDL_Rect dest = Utils.GetRectFromSurface(sdlSurfaceObject);
-			aedRect myPos = new aedRect ((short)6, (short)3, Utils.GetShort(dest.w - 12), Utils.GetShort(dest.h - 6));
+			aedRect myPos = new aedRect (6, 3, Utils.GetShort(dest.w - 12), Utils.GetShort(dest.h - 6));
 			
-			Sdl.SDL_Rect destPos = new Sdl.SDL_Rect(myPos.X, myPos.Y, (short)0, (short)0);
+			Sdl.SDL_Rect destPos = new Sdl.SDL_Rect(myPos.X, myPos.Y, 0, 0);
 			aedColor txtColor;
 			IntPtr text;
 			Sdl.SDL_Rect sourcePos;

@@ -59,7 +59,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			
 			// Push message through formatting
 			string s = string.Format(msg,
-			                         System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss tt"),
+			                         System.DateTime.Now.ToString(Constants.DateTimeFormat),
 			                         type.ToString(),
 			                         message);
 			

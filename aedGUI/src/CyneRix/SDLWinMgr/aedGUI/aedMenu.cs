@@ -276,7 +276,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			{ return; }
 			
 			// display menu items
-			Sdl.SDL_Rect dest = new Sdl.SDL_Rect ((short)3, (short)3, (short)0, (short)0);
+			Sdl.SDL_Rect dest = new Sdl.SDL_Rect (3, 3, 0, 0);
 			aedColor selectedColor = theme.SelectedTextColor.Clone ();
 			selectedColor.Alpha = 170;
 			
@@ -289,12 +289,12 @@ namespace CyneRix.SDLWinMgr.aedGUI
 				if (i == highlight)
 				{
 					// render highlighting
-					Sdl.SDL_Rect ptr = Utils.GetRectFromSurface (sdlSurfaceObject);
-					IntPtr hilite = DrawLibs.CreateSurface (1, (ptr.w - 6), src.h);
-					Sdl.SDL_Rect ptr2 = Utils.GetRectFromSurface (hilite);
+					Sdl.SDL_Rect menuRect = Utils.GetRectFromSurface (sdlSurfaceObject);
+					IntPtr hilite = DrawLibs.CreateSurface (1, (menuRect.w - 6), src.h);
+					Sdl.SDL_Rect hiliteRect = Utils.GetRectFromSurface (hilite);
 					
-					Sdl.SDL_FillRect (hilite, ref ptr2, selectedColor.GetSDLInt (hilite));
-					Sdl.SDL_BlitSurface (hilite, ref ptr2, sdlSurface, ref dest);
+					Sdl.SDL_FillRect (hilite, ref hiliteRect, selectedColor.GetSDLInt (hilite));
+					Sdl.SDL_BlitSurface (hilite, ref hiliteRect, sdlSurface, ref dest);
 					Sdl.SDL_FreeSurface (hilite);
 				}
 				
@@ -306,8 +306,8 @@ namespace CyneRix.SDLWinMgr.aedGUI
 					DrawLibs.SurfaceLock (sdlSurface);
 					DrawLibs.DrawArrow (sdlSurface,
 					                       aedArrowTypes.ArrowRight,
-					                       (int)Utils.GetShort (getMyPosition ().Width - 6),
-					                       (int)y,
+					                       Utils.GetShort (getMyPosition ().Width - 6),
+					                       y,
 					                       6,
 					                       txtColor,
 					                       true,

@@ -276,7 +276,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 		public override void Render ()
 		{
 			// display the menus
-			Sdl.SDL_Rect dest = new Sdl.SDL_Rect ((short)8, (short)3, (short)0, (short)0);
+			Sdl.SDL_Rect dest = new Sdl.SDL_Rect (Constants.MenuBarHorizontalPadding, Constants.MenuBarVerticalPadding, 0, 0);
 			aedColor selectedColor = theme.SelectedTextColor.Clone ();
 			selectedColor.Alpha = 170;
 			
@@ -295,16 +295,16 @@ namespace CyneRix.SDLWinMgr.aedGUI
 				if (i == active)
 				{
 					IntPtr hilite = DrawLibs.CreateSurface (0, src.w, src.h);
-					Sdl.SDL_Rect ptr = Utils.GetRectFromSurface (hilite);
+					Sdl.SDL_Rect hiliteRect = Utils.GetRectFromSurface (hilite);
 					
-					Sdl.SDL_FillRect (hilite, ref ptr, selectedColor.GetSDLInt (hilite));
-					Sdl.SDL_BlitSurface (hilite, ref ptr, sdlSurface, ref dest);
+					Sdl.SDL_FillRect (hilite, ref hiliteRect, selectedColor.GetSDLInt (hilite));
+					Sdl.SDL_BlitSurface (hilite, ref hiliteRect, sdlSurface, ref dest);
 					Sdl.SDL_FreeSurface (hilite);
 				}
 				Sdl.SDL_BlitSurface (text, ref src, sdlSurface, ref dest);
 				
 				// move position over
-				dest.x += Utils.GetShort (src.w + 8);
+				dest.x += Utils.GetShort (src.w + Constants.MenuBarHorizontalPadding);
 				
 				Sdl.SDL_FreeSurface (text);
 			}
@@ -329,21 +329,21 @@ namespace CyneRix.SDLWinMgr.aedGUI
 		//--------------------------------------------------//
 		int getIndexFromPixel (short x, short y, ref aedRect rect)
 		{
-			aedRect pos = new aedRect ((short)8, (short)8, (short)0, GetScreenPosition ().Height);
+			aedRect pos = new aedRect (Constants.MenuBarHorizontalPadding, 8, 0, GetScreenPosition ().Height);
 			
 			for (int i = 0; i < menuList.Count; i++)
 			{
-				short wPtr = 0;
-				short hPtr = 0;
-				font.GetTextSize (menuList[i].Caption, ref wPtr, ref hPtr);
-				pos.Width = wPtr;
+				short textWidth = 0;
+				short textHeight = 0;
+				font.GetTextSize (menuList[i].Caption, ref textWidth, ref textHeight);
+				pos.Width = textWidth;
 				
 				if (pos.IsPointIn (x, y))
 				{
 					rect = pos;
 					return i;
 				}
-				pos.X += Utils.GetShort (wPtr + 8);
+				pos.X += Utils.GetShort (textWidth + Constants.MenuBarHorizontalPadding);
 			}
 			
 			return -1;

@@ -63,7 +63,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			int colorbarx = 0;
 			int colorbarw;
 			if (!theme.ProgressBarSolid)
-			{ colorbarw = 5; }
+			{ colorbarw = Constants.ProgressBarBlockSize; }
 			else
 			{ colorbarw = src.w; }
 			
@@ -78,23 +78,22 @@ namespace CyneRix.SDLWinMgr.aedGUI
 				src.w = Utils.GetShort (Math.Round (src.w * percentValue / 100d));
 				
 				// top gradient
-				Sdl.SDL_Rect ptr = new Sdl.SDL_Rect ((short)0,
-				                                     (short)0,
+				Sdl.SDL_Rect gradientRect = new Sdl.SDL_Rect (0,
+				                                     0,
 				                                     src.w,
 				                                     Utils.GetShort (src.h / 4));
-				DrawLibs.VerticalGradient (colorbar, ptr, theme.ColorGradientTop, theme.ColorGradientBottom, AlphaValue);
+				DrawLibs.VerticalGradient (colorbar, gradientRect, theme.ColorGradientTop, theme.ColorGradientBottom, AlphaValue);
 				
 				// bottom gradient
-				ptr = new Sdl.SDL_Rect ((short)0,
+				gradientRect = new Sdl.SDL_Rect (0,
 				                        Utils.GetShort (src.h / 4),
 				                        src.w,
-				                        Utils.GetShort (src.h - ptr.h));
-				DrawLibs.VerticalGradient (colorbar, ptr, theme.ColorGradientBottom, theme.ColorGradientTop, AlphaValue);
+				                        Utils.GetShort (src.h - gradientRect.h));
+				DrawLibs.VerticalGradient (colorbar, gradientRect, theme.ColorGradientBottom, theme.ColorGradientTop, AlphaValue);
 				
 				// blit to the control
-				Sdl.SDL_Rect ptr2 = Utils.GetRectFromSurface (colorbar);
 				Sdl.SDL_BlitSurface (colorbar,
-				                     ref ptr2,
+				                     ref colorbarSrc,
 				                     sdlSurface,
 				                     ref src);
 			} else
@@ -102,40 +101,40 @@ namespace CyneRix.SDLWinMgr.aedGUI
 				// blocked colorbar
 				
 				// render the "colorbar"
-				Sdl.SDL_Rect ptr = new Sdl.SDL_Rect ((short)0,
-				                                     (short)0,
+				Sdl.SDL_Rect gradientRect = new Sdl.SDL_Rect (0,
+				                                     0,
 				                                     colorbarSrc.w,
 				                                     Utils.GetShort (src.h / 4));
-				DrawLibs.VerticalGradient (colorbar, ptr, theme.ColorGradientTop, theme.ColorGradientBottom, AlphaValue);
+				DrawLibs.VerticalGradient (colorbar, gradientRect, theme.ColorGradientTop, theme.ColorGradientBottom, AlphaValue);
 				
 				// bottom gradient
-				ptr = new Sdl.SDL_Rect ((short)0,
+				gradientRect = new Sdl.SDL_Rect (0,
 				                        Utils.GetShort (src.h / 4),
 				                        colorbarSrc.w,
-				                        Utils.GetShort (src.h - ptr.h));
-				DrawLibs.VerticalGradient (colorbar, ptr, theme.ColorGradientBottom, theme.ColorGradientTop, AlphaValue);
+				                        Utils.GetShort (src.h - gradientRect.h));
+				DrawLibs.VerticalGradient (colorbar, gradientRect, theme.ColorGradientBottom, theme.ColorGradientTop, AlphaValue);
 				
 				// determine number of "blocks" to draw
 				// then start blitting from the colorbar texture.
 				src.w = Utils.GetShort (Math.Round (src.w * percentValue / 100d));
-				short blocks = Utils.GetShort (src.w / 7);	// this creates the obvious "sliver" of white space
-				Sdl.SDL_Rect copySrc = new Sdl.SDL_Rect (Utils.GetShort (src.x - 7), src.y, 5, src.h);
-				Sdl.SDL_Rect copyDest = new Sdl.SDL_Rect ((short)0, (short)0, copySrc.w, copySrc.h);
+				short blocks = Utils.GetShort (src.w / Constants.ProgressBarBlockWithPaddingSize);	// this creates the obvious "sliver" of white space
+				Sdl.SDL_Rect copySrc = new Sdl.SDL_Rect (Utils.GetShort (src.x - Constants.ProgressBarBlockWithPaddingSize), src.y, Constants.ProgressBarBlockSize, src.h);
+				Sdl.SDL_Rect copyDest = new Sdl.SDL_Rect (0, 0, copySrc.w, copySrc.h);
 			
 				// start drawing the "blocks"
 				short count;
 				for (count = 0; count < blocks; count++)
 				{
-					copySrc.x = Utils.GetShort (src.x + (count * 7));
+					copySrc.x = Utils.GetShort (src.x + (count * Constants.ProgressBarBlockWithPaddingSize));
 					Sdl.SDL_BlitSurface (colorbar, ref copyDest, sdlSurface, ref copySrc);
 				}
 			
 				// is there a remainder of blocks to draw?
-				short rem = Utils.GetShort (src.w % 7);
+				short rem = Utils.GetShort (src.w % Constants.ProgressBarBlockWithPaddingSize);
 				if (rem > 0)
 				{
 					copyDest.w = rem;
-					copySrc.x += 7;
+					copySrc.x += Constants.ProgressBarBlockWithPaddingSize;
 					Sdl.SDL_BlitSurface (colorbar, ref copyDest, sdlSurface, ref copySrc);
 				}	
 			}

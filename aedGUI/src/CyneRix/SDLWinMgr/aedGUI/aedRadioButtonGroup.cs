@@ -49,7 +49,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 		public void AddButton(string caption, string id)
 		{
 	   		aedRadioButton btn = new aedRadioButton();
-			btn.Create(this, new aedRect(3, nextY, (short)GetScreenPosition().Width, 18), caption);
+			btn.Create(this, new aedRect(3, nextY, GetScreenPosition().Width, 18), caption);
 			buttons.Add(btn);
 			btn.ID = id;
 			

@@ -61,16 +61,16 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			if(orientation == aedOrientation.Vertical)
 			{
 				buttonUp	= new aedButton(aedButtonTypes.ButtonArrowUp);
-				buttonUp.Create(this, new aedRect(0, 0, -1, 18), string.Empty);
+				buttonUp.Create(this, new aedRect(0, 0, Constants.WidgetTakeOverParentSize, 18), string.Empty);
 				buttonDown	= new aedButton(aedButtonTypes.ButtonArrowDown);
-				buttonDown.Create(this, new aedRect(0, -3, -1, 18), string.Empty);
+				buttonDown.Create(this, new aedRect(0, Constants.WidgetAnchorParentOtherEdge, Constants.WidgetTakeOverParentSize, 18), string.Empty);
 			}
 			else
 			{
 				buttonUp	= new aedButton(aedButtonTypes.ButtonArrowLeft);
-				buttonUp.Create(this, new aedRect(0, 0, 18, -1), string.Empty);
+				buttonUp.Create(this, new aedRect(0, 0, 18, Constants.WidgetTakeOverParentSize), string.Empty);
 				buttonDown	= new aedButton(aedButtonTypes.ButtonArrowRight);
-				buttonDown.Create(this, new aedRect(-3, 0, 18, -1), string.Empty);
+				buttonDown.Create(this, new aedRect(Constants.WidgetAnchorParentOtherEdge, 0, 18, Constants.WidgetTakeOverParentSize), string.Empty);
 			}
 
 			buttonUp.MouseLeftButtonDown += new aedEventHandler(buttonUpClicked);

@@ -39,7 +39,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 					Int16 w = 0;
 					Int16 h = 0;
 					Font.GetTextSize(Caption, ref w, ref h);
-					tabHandleWidth = w + 16;
+					tabHandleWidth = w + Constants.TabHandleCaptionPadding;
 				}
 
 				return tabHandleWidth;

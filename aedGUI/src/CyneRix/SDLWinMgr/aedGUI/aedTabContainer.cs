@@ -205,7 +205,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 				{
 					tabs.Add(win as aedTab);
 					win.SetPos(0, 18);
-					win.SetSize(-1, -1);
+					win.SetSize(Constants.WidgetTakeOverParentSize, Constants.WidgetTakeOverParentSize);
 					if(tabs.Count != 1)
 					{
 						tabs[tabs.Count - 1].Hide();

@@ -602,27 +602,27 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			{
 				aedRect ppos = parent.GetScreenPosition();
 
-				if ( position.X == -2 ) // Center...
+				if ( position.X == Constants.WidgetCenterParent ) // Center...
 				{
 					pos.X = Utils.GetShort( ppos.X + (ppos.Width / 2 - pos.Width / 2) );
 				}
-				else if ( position.X == -3 ) // Right aligned...
+				else if ( position.X == Constants.WidgetAnchorParentOtherEdge ) // Right aligned...
 				{
 					pos.X = Utils.GetShort( ppos.Right - pos.Width );
 				}
 
-				if ( position.Y == -2 ) // Center...
+				if ( position.Y == Constants.WidgetCenterParent ) // Center...
 				{
 					pos.Y = Utils.GetShort( ppos.Y + (ppos.Height / 2 - pos.Height / 2) );
 				}
-				else if ( position.Y == -3 ) // Bottom aligned...
+				else if ( position.Y == Constants.WidgetAnchorParentOtherEdge ) // Bottom aligned...
 				{
 					pos.Y = Utils.GetShort( ppos.Bottom - pos.Height ); 
 				}
 				
 				// and finally... size checks...
-				if ( pos.Width == -1 ) { pos.Width = ppos.Width; }
-				if ( pos.Height == -1 ) { pos.Height = ppos.Height; }
+				if ( pos.Width == Constants.WidgetTakeOverParentSize ) { pos.Width = ppos.Width; }
+				if ( pos.Height == Constants.WidgetTakeOverParentSize ) { pos.Height = ppos.Height; }
 			}
 
 			this.cachedPosition = pos;
@@ -1027,8 +1027,8 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			Sdl.SDL_Rect dest = new Sdl.SDL_Rect( x, y, w, h );
 
 			// offset the SRC (need to correct for world coords...)
-			src.x -= (short) ( getMyPosition().X );
-			src.y -= (short) ( getMyPosition().Y );
+			src.x -= getMyPosition().X;
+			src.y -= getMyPosition().Y;
 
 			// draw HWND's sdl image data to rect on screen...
 			// do blit...
