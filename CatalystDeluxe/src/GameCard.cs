@@ -12,7 +12,7 @@ public sealed class Card : aedStaticImage
     public int Value;
     public Rank CardRank;
     public Suit CardSuit = Suit.Jokers;
-    public int SlotIndex = -1;
+    public int SlotIndex = Layout.NoIndex;
     #endregion
 
     #region Constructors

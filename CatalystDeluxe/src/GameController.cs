@@ -132,7 +132,7 @@ public sealed partial class GameController : IDisposable
         useJokers = Rules.UseJokers();
 
         roundScore = exchanges = totalScore = 0;
-        firstControl = secondControl = -1;
+        firstControl = secondControl = Layout.NoIndex;
         isPlaying = true;
         isStarted = false;
     }
@@ -277,23 +277,23 @@ public sealed partial class GameController : IDisposable
         }
 
         // reset selected cards
-        if (firstControl > -1)
+        if (firstControl > Layout.NoIndex)
         {
             cardStack.GetCards()[firstControl].SetSelected(false);
             roundScore -= cardStack.GetCards()[firstControl].Value;
-            firstControl = -1;
+            firstControl = Layout.NoIndex;
         }
 
-        if (secondControl > -1)
+        if (secondControl > Layout.NoIndex)
         {
             cardStack.GetCards()[secondControl].SetSelected(false);
             roundScore -= cardStack.GetCards()[secondControl].Value;
-            secondControl = -1;
+            secondControl = Layout.NoIndex;
         }
         #endregion
 
         #region - draw card -
-        int goodCard = drawPile.Pop();
+        int drawnCard = drawPile.Pop();
 
         if (!IsTimerRunning())
         {
@@ -312,7 +312,7 @@ public sealed partial class GameController : IDisposable
 
         AdvanceStack(dealing);
 
-        stacks[currentStack].Add(goodCard);
+        stacks[currentStack].Add(drawnCard);
         hasExchanged = true;
         #endregion
 
@@ -354,7 +354,7 @@ public sealed partial class GameController : IDisposable
             }
         }
 
-        aedApplication.Log.LogMessage(aedLogMessageType.Debug, StringResourceLoader.LoadString(1966441062) + cardStack.GetCards()[goodCard].ToString());
+        aedApplication.Log.LogMessage(aedLogMessageType.Debug, StringResourceLoader.LoadString(1966441062) + cardStack.GetCards()[drawnCard].ToString());
         #endregion
     }
 
@@ -513,7 +513,7 @@ public sealed partial class GameController : IDisposable
     #region Rules
     private bool CanCompleteSelection(int card)
     {
-        if (firstControl == -1 || secondControl == -1)
+        if (firstControl == Layout.NoIndex || secondControl == Layout.NoIndex)
         {
             return false;
         }
@@ -645,7 +645,7 @@ public sealed partial class GameController : IDisposable
             hasExchanged = false;
         }
 
-        firstControl = secondControl = -1;
+        firstControl = secondControl = Layout.NoIndex;
         Helpers.SetFrame(StringResourceLoader.LoadString(1966442624), 2);
     }
     #endregion
@@ -669,7 +669,7 @@ public sealed partial class GameController : IDisposable
         if (compress)
         {
             int fixedHeight = 5 * Layout.CardSpacing + Tableau.CardHeight();
-            spacing = Utils.GetShort(Math.Floor((double)(maxHeight - fixedHeight) / (double)(stack.Count - 6)));
+            spacing = Utils.GetShort(Math.Floor((double)(maxHeight - fixedHeight) / (stack.Count - 6)));
         }
 
         for (int i = 0; i < stack.Count; i++)
@@ -855,13 +855,13 @@ public sealed partial class GameController : IDisposable
             {
                 firstControl = secondControl;
             }
-            secondControl = -1;
+            secondControl = Layout.NoIndex;
 
             roundScore -= clicked.Value;
             aedApplication.Log.LogMessage(aedLogMessageType.Debug, StringResourceLoader.LoadString(1966441754) + e.CardIndex + StringResourceLoader.LoadString(1966441707));
             Session.Sound.PlaySound(SoundEffect.Select);
         }
-        else if (firstControl == -1)
+        else if (firstControl == Layout.NoIndex)
         {
             firstControl = e.CardIndex;
             cardStack.GetCards()[firstControl].SetSelected(true);
@@ -870,7 +870,7 @@ public sealed partial class GameController : IDisposable
             aedApplication.Log.LogMessage(aedLogMessageType.Debug, StringResourceLoader.LoadString(1966441754) + e.CardIndex + StringResourceLoader.LoadString(1966441602));
             Session.Sound.PlaySound(SoundEffect.Select);
         }
-        else if (secondControl == -1)
+        else if (secondControl == Layout.NoIndex)
         {
             if (!AreAdjacent(firstControl, e.CardIndex))
             {
@@ -1054,18 +1054,18 @@ public sealed partial class GameController : IDisposable
             return;
         }
 
-        if (firstControl > -1)
+        if (firstControl > Layout.NoIndex)
         {
             cardStack.GetCards()[firstControl].SetSelected(false);
             roundScore -= cardStack.GetCards()[firstControl].Value;
-            firstControl = -1;
+            firstControl = Layout.NoIndex;
         }
 
-        if (secondControl > -1)
+        if (secondControl > Layout.NoIndex)
         {
             cardStack.GetCards()[secondControl].SetSelected(false);
             roundScore -= cardStack.GetCards()[secondControl].Value;
-            secondControl = -1;
+            secondControl = Layout.NoIndex;
         }
 
         // put the last drawn card back on the draw pile

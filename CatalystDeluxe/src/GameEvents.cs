@@ -3,7 +3,7 @@ using System;
 #region Card Clicked
 public sealed class CardEventArgs : EventArgs
 {
-    public int CardIndex = -1;
+    public int CardIndex = Layout.NoIndex;
 
     public CardEventArgs(int cardIndex)
     {
