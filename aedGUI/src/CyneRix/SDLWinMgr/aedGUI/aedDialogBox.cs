@@ -128,7 +128,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 			// Buttons are now employed
 			short titleHeight = 0;
 			if (this.hasWindowFlag(windowFlags, aedWindowFlags.Titlebar))
-				titleHeight = Utils.GetShort(29);
+				titleHeight = 29;
 			short clientHeight = Utils.GetShort((Position.Height - titleHeight) - 3);
 			clientArea.SetSize(clientArea.Position.Width, clientHeight);
 			short loc1 = 20;

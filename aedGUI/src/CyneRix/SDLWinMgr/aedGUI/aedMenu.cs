@@ -86,7 +86,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 				{ newWidth = wT; }
 			}
 			
-			newWidth += Utils.GetShort (12);
+			newWidth += 12;
 			
 			return newWidth;
 		}

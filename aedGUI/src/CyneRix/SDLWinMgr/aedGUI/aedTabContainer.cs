@@ -62,7 +62,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			base.Create (thisParent, pos, caption);
 
 			// Get the positions for the scroll buttons (12x16 pixels each and 1 pixel from the top)
-			aedRect leftPos = new aedRect(Utils.GetShort(GetScreenPosition().Width - scrollButtonMargin), 1, 12, Utils.GetShort(16));
+			aedRect leftPos = new aedRect(Utils.GetShort(GetScreenPosition().Width - scrollButtonMargin), 1, 12, 16);
 			leftScrollButton = new aedButton(aedButtonTypes.ButtonArrowLeft);
 			leftScrollButton.Create (this, leftPos, string.Empty);
 

@@ -319,8 +319,8 @@ namespace CyneRix.SDLWinMgr.aedGUI {
         /// </summary>
         public override void Render() {
 
-            short white, white2, after, afterHeight;
-            after = white = white2 = afterHeight = 0;
+            short leftWidth, rightWidth, leftHeight, rightHeight;
+            leftHeight = leftWidth = rightWidth = rightHeight = 0;
             Sdl.SDL_Rect src = new Sdl.SDL_Rect(0, 0, 0, 0);
             Sdl.SDL_Rect offset = Utils.GetRectFromSurface(sdlSurfaceObject);
             if (!Utils.StringIsNullOrEmpty(Caption)) {
@@ -342,8 +342,8 @@ namespace CyneRix.SDLWinMgr.aedGUI {
                 }
 
                 // Record sizes for text
-                font.GetTextSize(left, ref white, ref after);
-                font.GetTextSize(right, ref white2, ref afterHeight);
+                font.GetTextSize(left, ref leftWidth, ref leftHeight);
+                font.GetTextSize(right, ref rightWidth, ref rightHeight);
                 aedColor txColor = (isEnabled ? textColor : theme.DisabledTextColor).Clone();
                 txColor.Alpha = AlphaValue;
                 IntPtr text = font.RenderText(aedRenderType.Blended, renderText, txColor);
@@ -379,22 +379,22 @@ namespace CyneRix.SDLWinMgr.aedGUI {
                 offset.y += 3;
                 offset.w -= 8;
                 offset.h -= 9;
-                if (white < startPixel) {
-                    startPixel = white - offset.w / 4;
+                if (leftWidth < startPixel) {
+                    startPixel = leftWidth - offset.w / 4;
                     if (startPixel < 0) {
                         startPixel = 0;
                     }
-                } else if (white > startPixel + offset.w) {
-                    startPixel = white - offset.w + offset.w / 4;
+                } else if (leftWidth > startPixel + offset.w) {
+                    startPixel = leftWidth - offset.w + offset.w / 4;
                     if (startPixel + offset.w > txRect.w) {
                         startPixel = txRect.w-offset.w;
                     }
                 }
-                if (white + white2 < offset.w) {
+                if (leftWidth + rightWidth < offset.w) {
                     if (textAlign == aedJustifications.Right) {
-                        offset.x += Utils.GetShort(offset.w - (white + white2));
+                        offset.x += Utils.GetShort(offset.w - (leftWidth + rightWidth));
                     } else if (textAlign == aedJustifications.Center) {
-                        offset.x += Utils.GetShort((offset.w - (white + white2)) / 2);
+                        offset.x += Utils.GetShort((offset.w - (leftWidth + rightWidth)) / 2);
                     }
                 }
                 src.x = Utils.GetShort(startPixel);
@@ -409,7 +409,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 
             // Finally, draw the caret
             if (HasFocus && showCaret && isEnabled && !ReadOnly) {
-                int caretPixel = offset.x + white - startPixel;
+                int caretPixel = offset.x + leftWidth - startPixel;
                 if (caretPixel <= 0) {
                     caretPixel = 3;
                 }
