@@ -10,7 +10,8 @@ public class ApplicationTests : Gui
 	[Fact]
 	public void T1_PollEventHandsMouseKeysFocusAndResizeToWidgetsAndKeepsADialogModal()
 	{
-		Load("<button id='b' caption='Go' x='10' y='10' w='80' h='24' /><textbox id='t' x='10' y='50' w='100' h='24' />");
+		Load("<button id='b' caption='Go' x='10' y='10' w='80' h='24' /><textbox id='t' x='10' y='50' w='100' h='24' />" +
+			"<window id='w' x='300' y='10' w='200' h='150'><textbox id='first' x='10' y='30' w='100' h='24' tabindex='0' /><textbox id='second' x='10' y='60' w='100' h='24' tabindex='1' /></window>");
 		int clicks = 0;
 		Widget<aedButton>("b").MouseLeftButtonDown += delegate { clicks++; };
 
@@ -20,6 +21,12 @@ public class ApplicationTests : Gui
 		Click(20, 60);
 		Type("hi");
 		Assert.Equal("hi", Widget<aedTextBox>("t").Caption);
+		Click(Widget<aedTextBox>("first").GetScreenPosition().X + 5, Widget<aedTextBox>("first").GetScreenPosition().Y + 5);
+		Key(Sdl.SDLK_TAB, '\t');
+		Assert.Same(Widget<aedTextBox>("second"), aedApplication.FocusWidget);
+		Widget<aedWindow>("w").Hide();
+		Key(Sdl.SDLK_TAB, '\t');
+		Assert.NotSame(Widget<aedTextBox>("first"), aedApplication.FocusWidget);
 
 		aedDialogBox dialog = new aedDialogBox();
 		dialog.Message = "Modal";
@@ -28,6 +35,8 @@ public class ApplicationTests : Gui
 		Click(20, 20);
 		Assert.Equal(1, clicks);
 
+		aedRect resolution = null;
+		Widget<aedTextBox>("first").ScreenResolutionChanged += delegate(object o, aedEventArgs e) { resolution = (aedRect)e.Data; };
 		Sdl.SDL_Event evt = new Sdl.SDL_Event();
 		evt.resize.type = (byte)Sdl.SDL_VIDEORESIZE;
 		evt.resize.w = 500;
@@ -35,6 +44,7 @@ public class ApplicationTests : Gui
 		Sdl.SDL_PushEvent(out evt);
 		Pump();
 		Assert.Equal(499, aedApplication.RootWidget.Position.Width);
+		Assert.Equal(499, resolution.Width);
 	}
 
 	[Fact]
@@ -59,6 +69,7 @@ public class ApplicationTests : Gui
 	public void T2_XmlFileMakesEveryElementKind()
 	{
 		new aedXmlFile().LoadFromFile(Utils.GetAbsoluteFilePath("layout.xml"), aedApplication.RootWidget);
+		Load("<nosuchwidget id='none' /><button id='after' />");
 
 		Assert.IsType<aedMenuBar>(Widget<aedWidget>("menubar"));
 		Assert.NotNull(Widget<aedMenuBar>("menubar").FindMenuItem("recent1"));
@@ -80,5 +91,7 @@ public class ApplicationTests : Gui
 		Assert.IsType<aedStaticImage>(Widget<aedWidget>("image"));
 		Assert.Equal(4, Widget<aedAnimatedImage>("animation").ImageBank.Size);
 		Assert.IsType<aedFilmStrip>(Widget<aedWidget>("filmstrip"));
+		Assert.Null(Widget<aedWidget>("none"));
+		Assert.IsType<aedButton>(Widget<aedWidget>("after"));
 	}
 }

@@ -15,7 +15,7 @@ public class ResourceTests : Gui
 	{
 		string file = Utils.GetAbsoluteFilePath("blue.thm");
 		File.WriteAllText(file, "<theme name='blue' author='a' description='d'><defaultfont name='DejaVuSans' size='14' />" +
-			"<settings progressBarSolid='false' /><colors><defaulttextcolor name='red' />" +
+			"<settings progressBarSolid='false' /><colors><!-- text --><defaulttextcolor name='red' />" +
 			"<colordefaultwidgetbackground red='10' green='20' blue='30' alpha='255' /></colors></theme>");
 		Load("<button id='b' caption='Go' x='10' y='10' w='80' h='24' />");
 
@@ -74,6 +74,10 @@ public class ResourceTests : Gui
 		aedDialogBox dialog = new aedDialogBox();
 		dialog.ShowDialog();
 		Assert.Equal("Okay", Widget<aedButton>("DLG_65000").Caption);
+
+		File.WriteAllText(file, "English\n7=Hello\nbroken\n");
+		Assert.Throws<IndexOutOfRangeException>(() => aedApplication.LoadLanguageResourceFile("en", file));
+		File.WriteAllText(file, "English\n7=Hi\n"); // the broken file's reader was closed
 	}
 
 	[Fact]

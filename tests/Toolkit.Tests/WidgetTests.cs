@@ -68,13 +68,17 @@ public class WidgetTests : Gui
 	{
 		Load("<textbox id='t' caption='abc' x='10' y='10' w='200' h='24' maxlength='6' /><textbox id='p' x='10' y='50' w='200' h='24' passwordmode='true' />");
 		aedTextBox text = Widget<aedTextBox>("t");
+		int changes = 0;
+		text.TextChanged += delegate { changes++; };
 		Click(205, 20);
 		Key(Sdl.SDLK_END, '\0');
 		Type("de");
 		Key(Sdl.SDLK_LEFT, '\0');
 		Key(Sdl.SDLK_BACKSPACE, '\b');
 		Key(Sdl.SDLK_DELETE, (char)127);
+		Key(Sdl.SDLK_INSERT, '\0');
 		Assert.Equal("abc", text.Caption);
+		Assert.Equal(4, changes);
 
 		text.SelectAllText();
 		Sdl.SDL_SetModState(Sdl.KMOD_LCTRL);
@@ -98,6 +102,8 @@ public class WidgetTests : Gui
 		Type("-");
 		Key(Sdl.SDLK_BACKSPACE, '\b');
 		Assert.Equal("4", text.Caption);
+		Key(Sdl.SDLK_KP_MINUS, '-');
+		Assert.Equal("-4", text.Caption);
 
 		aedTextBox password = Widget<aedTextBox>("p");
 		password.Caption = "secret";
@@ -119,6 +125,8 @@ public class WidgetTests : Gui
 	{
 		Load("<spinner id='s' x='10' y='10' w='100' h='24' min='0' max='6' value='5' />");
 		aedSpinner spinner = Widget<aedSpinner>("s");
+		int changes = 0;
+		spinner.ValueChanged += delegate { changes++; };
 
 		Click(100, 14);
 		Click(100, 14);
@@ -126,6 +134,13 @@ public class WidgetTests : Gui
 		Click(100, 30);
 		Assert.Equal(5, spinner.Value);
 		Assert.Equal("5", ((aedTextBox)spinner.Children[0]).Caption);
+		Assert.Equal(3, changes);
+
+		Click(50, 20);
+		Key(Sdl.SDLK_END, '\0');
+		Key(Sdl.SDLK_BACKSPACE, '\b');
+		Assert.Equal(0, spinner.Value);
+		Assert.Equal(4, changes);
 	}
 
 	[Fact]
@@ -178,7 +193,7 @@ public class WidgetTests : Gui
 	[Fact]
 	public void ListBoxDrawsItsLines()
 	{
-		Load("<listbox id='l' x='10' y='10' w='200' h='80'><listboxcolumn type='string'><listboxstringitem caption='Line one' /><listboxstringitem caption='Line two' /></listboxcolumn></listbox>");
+		Load("<listbox id='l' x='10' y='10' w='200' h='80'><listboxcolumn type='string'><listboxstringitem caption='Line one' /><!-- two --><listboxstringitem caption='Line two' /></listboxcolumn></listbox>");
 		aedListBox list = Widget<aedListBox>("l");
 		list.Delete(0);
 		Pump();
@@ -218,6 +233,14 @@ public class WidgetTests : Gui
 		Click(submenu.GetScreenPosition().X + 10, submenu.GetScreenPosition().Y + 3 + row / 2);
 
 		Assert.Equal("deep", clicked);
+
+		aedMenu edit = new aedMenu();
+		bar.AttachMenu("Edit", edit);
+		MoveTo(48, 10);
+		Assert.True(edit.IsVisible);
+		bar.DetachMenu(0);
+		MoveTo(300, 300);
+		Assert.False(edit.IsVisible);
 	}
 
 	[Fact]
@@ -230,6 +253,13 @@ public class WidgetTests : Gui
 		Assert.False(Widget<aedTab>("one").IsVisible);
 		Assert.True(Widget<aedTab>("two").IsVisible);
 		Assert.Equal(10 + 18, Widget<aedTab>("two").GetScreenPosition().Y);
+
+		int handles = Widget<aedTab>("one").TabHandleWidth + Widget<aedTab>("two").TabHandleWidth;
+		Load("<tabcontainer id='narrow' x='10' y='200' w='" + (handles + 10) + "' h='100'><tab caption='One' /><tab caption='Two' /></tabcontainer>");
+		for (int x = 10 + handles - 20; x < 10 + handles; x++)
+		{
+			AssertColor(Pixel(10 + handles - 21, 200 + 17), Pixel(x, 200 + 17));
+		}
 	}
 
 	[Fact]
@@ -246,12 +276,18 @@ public class WidgetTests : Gui
 	[Fact]
 	public void LinkLabelUnderlinesWhileTheMouseIsOver()
 	{
-		Load("<linklabel id='l' caption='Link' x='10' y='10' w='100' h='20' url='' />");
+		Load("<linklabel id='l' caption='Link' x='10' y='10' w='100' h='20' url='' /><window id='w' x='200' y='10' w='150' h='80'><linklabel id='inner' caption='Inner' x='10' y='30' w='100' h='20' url='' /></window>");
 
 		MoveTo(20, 15);
 		Assert.True(Widget<aedLinkLabel>("l").TextUnderline);
 		MoveTo(300, 300);
 		Assert.False(Widget<aedLinkLabel>("l").TextUnderline);
+
+		MoveTo(320, 80);
+		MoveTo(220, Widget<aedLinkLabel>("inner").GetScreenPosition().Y + 5);
+		Assert.True(Widget<aedLinkLabel>("inner").TextUnderline);
+		MoveTo(500, 300);
+		Assert.False(Widget<aedLinkLabel>("inner").TextUnderline);
 	}
 
 	[Fact]
@@ -271,12 +307,13 @@ public class WidgetTests : Gui
 	public void AnimatedImageShowsItsFramesAndAnimatesItself()
 	{
 		aedApplication.SetBackgroundColor(aedColor.Black);
-		Load("<animatedimage id='a' value='images|frames.png' x='10' y='10' w='32' h='32' frames='4' columns='4' />");
+		Load("<animatedimage id='a' value='images|frames.png' x='10' y='10' w='32' h='32' frames='4' columns='4' /><animatedimage id='n' value='images|frames.png' x='50' y='10' w='32' h='32' frames='4' />");
 		aedAnimatedImage image = Widget<aedAnimatedImage>("a");
 
 		AssertColor(new aedColor(126, 126, 126, 255), Pixel(20, 20));
 		Assert.Equal(3, image.PreviousFrame());
 		Assert.Equal(0, image.NextFrame());
+		Assert.Equal(4, Widget<aedAnimatedImage>("n").ImageBank.Size);
 
 		image.AutoAnimate = true;
 		System.Threading.Thread.Sleep(600);
@@ -294,6 +331,17 @@ public class WidgetTests : Gui
 
 		Assert.Equal(2, strip.SelectedIndex);
 		Assert.EndsWith("image.png", Widget<aedFilmStrip>("d").SelectedFile.Replace("frames.png", "image.png"));
+
+		strip.LoadTiledImage("images|frames.png", 2, 0, 32, 32);
+		strip.SetSelectedImage(1);
+		strip.SetSelectedImage(2);
+		Assert.Equal(1, strip.SelectedIndex);
+		strip.LoadTiledImage("images|frames.png", 0, 4, 32, 32);
+		Assert.Null(strip.SelectedImage);
+		aedFilmStrip directory = Widget<aedFilmStrip>("d");
+		directory.LoadDirectory("images");
+		directory.SetSelectedImage(2); // images holds two pictures
+		Assert.Equal(0, directory.SelectedIndex);
 	}
 
 	[Fact]

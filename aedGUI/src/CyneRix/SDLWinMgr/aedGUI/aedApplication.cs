@@ -599,6 +599,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			string line;
 			string[] parts;
 			
+			using(sr)
 			lock(sr)
 			{
 				// loop through our lines
@@ -699,7 +700,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 							w.RaiseEvent(aedEvents.MouseLeave, w, null);
 							w.WM_MouseLeave();
 
-							mouseEntered.RemoveAt(mouseEnteredCounter);
+							mouseEntered.RemoveAt(mouseEnteredCounter--);
 						}
 						#endregion
 					}

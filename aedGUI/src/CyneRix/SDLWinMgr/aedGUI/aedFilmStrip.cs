@@ -125,6 +125,10 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 
 			thumbHeight = Utils.GetShort(position.Height - 6 - 18);
 			double percent = Utils.GetDouble((double)thumbHeight / (double)frameheight);
+			if (columns == 0)
+				columns = Math.Max(1, Utils.GetRectFromSurface(originalSurface).w / framewidth);
+			images.Dispose();
+			imageFileNames.Clear();
 
 			for (int f = 0; f < frames; f++) {
 				short x = Utils.GetShort(f % columns * framewidth);
@@ -142,7 +146,8 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 			}
 
 			Sdl.SDL_FreeSurface(originalSurface);
-			thumbWidth = Utils.GetShort(images.GetImage(0).SurfaceObject.w);
+			if (images.Size > 0)
+				thumbWidth = Utils.GetShort(images.GetImage(0).SurfaceObject.w);
 			resetScrollBarLimits();
 		}
 		/******************************************************************/
@@ -157,6 +162,8 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 				throw new IOException("Invalid directory name: " + path);
 
 			thumbHeight = Utils.GetShort(position.Height - 6 - 18);
+			images.Dispose();
+			imageFileNames.Clear();
 
 			foreach (string filename in Directory.GetFiles(path)) {
 				IntPtr bufferSurface = SdlImage.IMG_Load(filename);

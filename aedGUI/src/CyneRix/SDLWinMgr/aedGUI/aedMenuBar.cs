@@ -121,6 +121,10 @@ namespace CyneRix.SDLWinMgr.aedGUI
 		{
 			if (index < 0 || index >= menuList.Count)
 			{ return; }
+			if (index == active)
+			{ closeActiveMenu (); }
+			else if (index < active)
+			{ active--; }
 			
 			menuList.RemoveAt (index);
 			RenderState = true;
@@ -136,6 +140,11 @@ namespace CyneRix.SDLWinMgr.aedGUI
 		//--------------------------------------------------//
 		public void DetachMenu (aedMenu menu)
 		{
+			int index = menuList.IndexOf (menu);
+			if (index == active)
+			{ closeActiveMenu (); }
+			else if (index >= 0 && index < active)
+			{ active--; }
 			if (!menuList.Remove (menu))
 			{ aedApplication.Log.LogMessage (aedLogMessageType.Error, string.Format ("aedMenuBar Tried to detach non-existant menu \"{0}\".", menu.Caption)); }
 			RenderState = true;

@@ -141,7 +141,6 @@ namespace CyneRix.SDLWinMgr.aedGUI
 
 			settingCaption = true;
 			Value = Utils.GetInt(textBox.Caption);
-			RaiseEvent(aedEvents.ValueChanged, this, null);
 			settingCaption = false;
 		}
 

@@ -247,7 +247,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			for(int i = firstTabToShow; i < tabs.Count; i++)
 			{
 				int cw = tabs[i].TabHandleWidth;
-				if(x + cw > rectW)
+				if(x + cw > rectW - scrollButtonMargin)
 				{
 					break;
 				}

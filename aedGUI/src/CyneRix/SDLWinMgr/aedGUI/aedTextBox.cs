@@ -146,6 +146,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
                 return base.WM_KeyDown(evt);
             }
             
+            string oldCaption = Caption;
             uint selStart = selectionStart;
             uint selEnd = selectionEnd;
             if (selStart > selEnd) {
@@ -251,7 +252,7 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 
                     // See if character masked
                     if (!Utils.StringIsNullOrEmpty(characterMask)) {
-                        if (characterMask.IndexOf((char)evt.KeyCode) == -1) {
+                        if (characterMask.IndexOf((char)evt.Unicode) == -1) {
                             return 0;
                         }
                     }
@@ -271,6 +272,11 @@ namespace CyneRix.SDLWinMgr.aedGUI {
                             }
                             break;
                         }
+                    }
+
+                    // Keys that type no character, such as Insert, add nothing
+                    if (evt.Unicode == 0) {
+                        return evt.KeyCode;
                     }
 
                     // See where we are
@@ -302,7 +308,9 @@ namespace CyneRix.SDLWinMgr.aedGUI {
             }
 
             RenderState = true;
-            RaiseEvent(aedEvents.TextChanged, this, null);
+            if (Caption != oldCaption) {
+                RaiseEvent(aedEvents.TextChanged, this, null);
+            }
             return evt.KeyCode;
         }
 

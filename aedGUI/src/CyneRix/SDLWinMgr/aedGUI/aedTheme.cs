@@ -210,6 +210,9 @@ namespace CyneRix.SDLWinMgr.aedGUI {
 
             // Read in the settings
             foreach (XmlNode node in doc.SelectSingleNode("theme/colors").ChildNodes) {
+                if (!(node is XmlElement)) {
+                    continue;
+                }
                 aedColor tmpColor = new aedColor();
                 if (node.Attributes["name"] != null) {
                     System.Reflection.FieldInfo fi;

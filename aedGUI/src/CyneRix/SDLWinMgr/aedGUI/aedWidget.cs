@@ -287,7 +287,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 		/// </summary>
 		public bool TabStop
 		{
-			get { return ( isEnabled && TabIndex >= 0 ); }
+			get { return ( IsEnabled && isVisible && TabIndex >= 0 ); }
 		}
 
 		/// <summary>
@@ -1090,7 +1090,7 @@ namespace CyneRix.SDLWinMgr.aedGUI
 			// send to kids...
 			for ( int i = 0; i < children.Count; i++ )
 			{
-				children[i].WM_SizeChanged( resx, resy );
+				children[i].WM_SizeChanged( w, h );
 			}
 		}
 

@@ -129,10 +129,10 @@ namespace CyneRix.SDLWinMgr.aedGUI
 					string sType = el.GetAttribute ("type");
 					if (sType.Equals ("string", StringComparison.CurrentCultureIgnoreCase))
 					{
-						foreach (XmlElement eli in el.ChildNodes)
+						foreach (XmlNode eli in el.ChildNodes)
 						{
-							if (eli.Name.Equals ("listboxstringitem", StringComparison.CurrentCultureIgnoreCase))
-								lb.Add (eli.GetAttribute ("caption"));
+							if (eli is XmlElement && eli.Name.Equals ("listboxstringitem", StringComparison.CurrentCultureIgnoreCase))
+								lb.Add (((XmlElement)eli).GetAttribute ("caption"));
 						}
 					}
 					break;
@@ -289,12 +289,12 @@ namespace CyneRix.SDLWinMgr.aedGUI
 		{
 			Assembly a = Assembly.GetAssembly (typeof (aedWidget));
 			Type wType;
-			wType = a.GetType ("CyneRix.SDLWinMgr.aedGUI.aed" + widgetTypeName, true, true);
+			wType = a.GetType ("CyneRix.SDLWinMgr.aedGUI.aed" + widgetTypeName, false, true);
 
 			aedApplication.Log.LogMessage (aedLogMessageType.Debug, string.Format(" --> type \"aed{0}\" {1}found at position {2} ",
 				widgetTypeName, (wType == null ? "not " : ""), position.ToString ()));
 
-			if (wType == null)
+			if (wType == null || !typeof (aedWidget).IsAssignableFrom (wType))
 				return null;
 
 			aedWidget widget = (aedWidget)wType.GetConstructors ()[0].Invoke (new object[] { });
@@ -360,6 +360,8 @@ namespace CyneRix.SDLWinMgr.aedGUI
 				int offsetYStart = Utils.GetInt (el.GetAttribute ("topoffset"));
 				int frames = Utils.GetInt (el.GetAttribute ("frames"));
 				int columns = Utils.GetInt (el.GetAttribute ("columns"));
+				if (columns == 0)
+					columns = Math.Max (1, Utils.GetRectFromSurface (optimizedSf).w / ai.Position.Width);
 				for (int f = 0; f < frames; f++)
 				{
 					short sx = Utils.GetShort (f % columns * ai.Position.Width);
