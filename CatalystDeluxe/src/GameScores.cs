@@ -47,10 +47,10 @@ public sealed class ScoreKeeper
             else if (parts[0] == "score")
             {
                 HighScore entry = new HighScore();
-                entry.Name = parts[1];
-                entry.Score = Utils.GetInt(parts[2]);
-                entry.Stacks = Utils.GetInt(parts[3]);
-                entry.Remaining = Utils.GetInt(parts[4]);
+                entry.Name = string.Join("|", parts, 1, parts.Length - 4);
+                entry.Score = Utils.GetInt(parts[parts.Length - 3]);
+                entry.Stacks = Utils.GetInt(parts[parts.Length - 2]);
+                entry.Remaining = Utils.GetInt(parts[parts.Length - 1]);
                 highScores.Add(entry);
             }
         }

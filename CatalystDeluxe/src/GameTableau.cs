@@ -91,14 +91,21 @@ public sealed partial class Tableau
 
     public void AddDeckClickHandler(EventHandler handler)
     {
+        if (deckClickHandler == null)
+        {
+            aedApplication.RootWidget.FindWidget(StringResourceLoader.LoadString(1966444020)).MouseLeftButtonDown += new aedEventHandler(OnDeckClicked);
+        }
+
         deckClickHandler += handler;
-        aedApplication.RootWidget.FindWidget(StringResourceLoader.LoadString(1966444020)).MouseLeftButtonDown += new aedEventHandler(OnDeckClicked);
     }
 
     public void RemoveDeckClickHandler(EventHandler handler)
     {
         deckClickHandler -= handler;
-        aedApplication.RootWidget.FindWidget(StringResourceLoader.LoadString(1966444020)).MouseLeftButtonDown -= new aedEventHandler(OnDeckClicked);
+        if (deckClickHandler == null)
+        {
+            aedApplication.RootWidget.FindWidget(StringResourceLoader.LoadString(1966444020)).MouseLeftButtonDown -= new aedEventHandler(OnDeckClicked);
+        }
     }
 
     private void OnCardClicked(object sender, aedEventArgs e)

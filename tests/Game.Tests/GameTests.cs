@@ -52,6 +52,13 @@ public class GameTests : GameSession
         Assert.Equal(40 + 30, CardAt(22).Position.Y);
         Assert.Equal("2", Text("drawPileCount"));
         Assert.Equal(Rules.StackPositions()[1] + 35 - 12, Marker().GetScreenPosition().X);
+
+        Tableau tableau = new Tableau();
+        int calls = 0;
+        tableau.AddDeckClickHandler(delegate { calls++; });
+        tableau.AddDeckClickHandler(delegate { calls++; });
+        ClickDeck();
+        Assert.Equal(2, calls);
     }
 
     [Fact]

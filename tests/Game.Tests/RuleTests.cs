@@ -216,11 +216,12 @@ public class ScoreAndSettingsTests
 
         Assert.False(scores.IsHighScore(10));
         Assert.True(scores.IsHighScore(11));
-        Assert.Equal(3, scores.AddHighScore("New", 85, 4, 1));
+        Assert.Equal(3, scores.AddHighScore("New|One", 85, 4, 1));
 
         ScoreKeeper reread = new ScoreKeeper();
         Assert.Equal(new[] { 100, 90, 85, 80, 70, 60, 50, 40, 30, 20 }, reread.GetHighScores().Select(s => s.Score));
-        Assert.Equal("New", reread.GetHighScores()[2].Name);
+        Assert.Equal("New|One", reread.GetHighScores()[2].Name);
+        Assert.Equal(1, reread.GetHighScores()[2].Remaining);
     }
 
     [Fact]
