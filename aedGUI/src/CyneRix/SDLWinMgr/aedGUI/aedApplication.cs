@@ -618,9 +618,6 @@ namespace CyneRix.SDLWinMgr.aedGUI
 				}
 			}
 			
-			// done
-			sr.Close();
-			
 			// Assure proper rendering to new text
 			rootWidget.MakeAllDirty();
 			
